@@ -123,14 +123,14 @@ namespace RealStrengths.Client.Pages.Account
                 if (!IsMember)
                 {
                     RenderField<FormInput>(row, "Phone", "tel", FormData.phone, value => FormData.phone = value, () => FormData.phone);
-                    RenderField<FormInput>(row, "First Name", "tel", FormData.firstName, value => FormData.firstName = value, () => FormData.firstName);
-                    RenderField<FormInput>(row, "Last Name", "tel", FormData.lastName, value => FormData.lastName = value, () => FormData.lastName);
+                    RenderField<FormInput>(row, "First Name", "text", FormData.firstName, value => FormData.firstName = value, () => FormData.firstName);
+                    RenderField<FormInput>(row, "Last Name", "text", FormData.lastName, value => FormData.lastName = value, () => FormData.lastName);
                     RenderField<FormInput>(row, "Password", "password", FormData.password, value => FormData.password = value, () => FormData.password);
                     RenderField<FormInput>(row, "Confirm Password", "password", FormData.passwordConfirmation, value => FormData.passwordConfirmation = value, () => FormData.passwordConfirmation);
                     // Type is null here, so no Type attribute is set; the options become the
                     // select's child content.
                     RenderField<FormSelect>(row, "Country", null, FormData.countryCode, value => FormData.countryCode = value, () => FormData.countryCode, RenderCountryOptions);
-                    RenderField<FormInput>(row, "Referral", "tel", FormData.referral, value => FormData.referral = value, () => FormData.referral);
+                    RenderField<FormInput>(row, "Referral", "text", FormData.referral, value => FormData.referral = value, () => FormData.referral);
                 }
             }));
             builder.CloseComponent();

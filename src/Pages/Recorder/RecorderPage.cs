@@ -555,6 +555,7 @@ namespace RealStrengths.Client.Pages.Recorder
 					}
 					else
 					{
+						CheckIfAudioOnly();
 						isRendering = false;
 						StateHasChanged();
 					}

@@ -187,7 +187,7 @@ namespace RealStrengths.Client.Pages.Results
 
                 if (isSuccessCopyLink)
                 {
-                    await Message.Success("Linked Copied!", 3);
+                    await Message.Success("Link Copied!", 3);
                 }
                 else
                 {
