@@ -13,12 +13,16 @@ public abstract class Icon : ComponentBase
 
 	protected abstract string Path { get; }
 
+	private int Pixels => Size switch { IconSizes.Lg => 32, IconSizes.ExtraLarge => 40, IconSizes.Huge => 64, _ => 24 };
+
 	protected override void BuildRenderTree(RenderTreeBuilder builder)
 	{
 		builder.OpenElement(0, "svg");
 		builder.AddAttribute(1, "class", $"b-icon {GetType().Name} {Variant.ToString().ToLower()} {Size.ToString().ToLower()} {Class}");
 		builder.AddAttribute(2, "viewBox", "0 0 24 24");
 		builder.AddAttribute(3, "aria-hidden", "true");
+		builder.AddAttribute(9, "width", Pixels);
+		builder.AddAttribute(10, "height", Pixels);
 		builder.OpenElement(4, "path");
 		builder.AddAttribute(5, "d", Path);
 		builder.AddAttribute(6, "fill", "none");
