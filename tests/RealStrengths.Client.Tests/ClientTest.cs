@@ -31,7 +31,9 @@ public abstract class ClientTest : BunitContext
 
 	protected MessageService Messages => Services.GetRequiredService<MessageService>();
 
-	protected string Path => new Uri(Services.GetRequiredService<BunitNavigationManager>().Uri).PathAndQuery;
+	protected string Url => Services.GetRequiredService<BunitNavigationManager>().Uri;
+
+	protected string Path => new Uri(Url).PathAndQuery;
 
 	protected void Navigate(string uri) => Services.GetRequiredService<BunitNavigationManager>().NavigateTo(uri);
 
