@@ -23,7 +23,6 @@ var seed = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Path.Combine(AppCon
 var users = seed.members;
 var questionnaires = new List<Questionnaire>();
 var pdfs = new Dictionary<Guid, string>();
-var mails = new List<SendEmailClientRequestModel>();
 var gate = new object();
 
 foreach (var member in users.Where(u => u.profile != null))
@@ -349,16 +348,12 @@ app.MapGet("api/results/pdf/{id:guid}", (Guid id) =>
 	}
 });
 
-// The mailer stand-in records each mail and refuses a malformed address.
+// The mailer stand-in records each mail in the log and refuses a malformed address.
 app.MapPost("api/sendEmail/{kind}", (string kind, SendEmailClientRequestModel mail) =>
 {
 	if (!IsEmail(mail.Email))
 	{
 		return Results.BadRequest();
-	}
-	lock (gate)
-	{
-		mails.Add(mail);
 	}
 	app.Logger.LogInformation("Mail ({Kind}) to {Email}, {FirstName}: {Link} from {Sender}", kind, mail.Email, mail.FirstName, mail.Link, mail.EmailMessage);
 	return Results.Ok();
