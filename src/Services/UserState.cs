@@ -119,9 +119,9 @@ public class UserState
 		else if (initArgs.isAnonymousTrialUser)
 		{
 			userProfileGuid = initArgs.userInitInfo?.userProfileGuid;
-			defaultRoute = GetDefaultRouteForTrialUsers(initArgs.userInitInfo.hasCompletedQuestionnaire, initArgs.requestQueryString);
-			hasStartedQuestionnaire = initArgs.userInitInfo.hasStartedQuestionnaire;
-			hasCompletedQuestionnaire = initArgs.userInitInfo.hasCompletedQuestionnaire;
+			defaultRoute = GetDefaultRouteForTrialUsers(initArgs.userInitInfo?.hasCompletedQuestionnaire == true, initArgs.requestQueryString);
+			hasStartedQuestionnaire = initArgs.userInitInfo?.hasStartedQuestionnaire == true;
+			hasCompletedQuestionnaire = initArgs.userInitInfo?.hasCompletedQuestionnaire == true;
 		}
 		else
 		{

@@ -88,6 +88,6 @@ public class AccountTests : ClientTest
 
 		cut.FindAll("button").Single(b => b.TextContent == "Login").Click();
 
-		cut.WaitForAssertion(() => Assert.Equal($"http://127.0.0.1:5081/login?email=tess@example.com&returnUrl=http://localhost/existing-account/{UserGuid}", Url));
+		cut.WaitForAssertion(() => Assert.Equal($"http://127.0.0.1:5081/login?email=tess%40example.com&returnUrl=http://localhost/existing-account/{UserGuid}", Url));
 	}
 }

@@ -1,5 +1,6 @@
 using Microsoft.JSInterop;
 using RealStrengths.Client.Pages.Recorder;
+using RealStrengths.Models;
 
 namespace RealStrengths.Client.Tests;
 
@@ -53,6 +54,22 @@ public class RecorderTests : ClientTest
 		cut.WaitForAssertion(() => Assert.Equal(new object[] { UserGuid, ProfileGuid }, module.VerifyInvoke("recorder.postVideoRecording").Arguments.Skip(1)));
 		await cut.InvokeAsync(cut.Instance.HandlePostVideoRecordingSuccess);
 		Assert.Equal("/account", Path);
+	}
+
+	[Fact]
+	public async Task Recording_error_without_a_profile_is_logged_and_moves_on()
+	{
+		SignIn(info: new UserInitInfoModel { hasCompletedQuestionnaire = true });
+		RecorderModule();
+		var cut = Render<RecorderPage>();
+		cut.WaitForAssertion(() => cut.Find("button[title='Record Start']"));
+		var log = new StringWriter();
+		Console.SetOut(log);
+
+		await cut.InvokeAsync(() => cut.Instance.HandleRecordingError("NotAllowedError"));
+
+		Assert.Equal("/results/assessment?showIntroVideo=1", Path);
+		cut.WaitForAssertion(() => Assert.Contains("Nullable object must have a value.", log.ToString()));
 	}
 
 	[Fact]

@@ -37,6 +37,18 @@ public class ResultsTests : ClientTest
 	}
 
 	[Fact]
+	public void Assessment_with_a_malformed_id_shows_the_error()
+	{
+		UserState.Init(new UserStateInitModel());
+		Navigate("/results/assessment/share?id=not-a-guid");
+
+		var cut = Render<AssessmentPage>();
+
+		cut.WaitForAssertion(() => Assert.Contains("Something went wrong", cut.Find(".b-alert.danger").TextContent));
+		Assert.DoesNotContain(Server.Requests, r => r.Route.StartsWith("GET api/results"));
+	}
+
+	[Fact]
 	public void Learn_more_offers_a_visitor_the_assessment()
 	{
 		UserState.Init(new UserStateInitModel());
@@ -131,7 +143,7 @@ public class ResultsTests : ClientTest
 		cut.Find(".b-modal form").Submit();
 
 		cut.WaitForAssertion(() => Assert.Equal(message, Assert.Single(Messages.Messages).Text));
-		Assert.Equal($"{{\"email\":\"friend@example.com\",\"firstName\":\"Fran\",\"link\":\"http://localhost/results/assessment/share?id={ProfileGuid}\",\"emailMessage\":\"Mem Ber\"}}",
+		Assert.Equal($"{{\"email\":\"friend@example.com\",\"firstName\":\"Fran\",\"link\":\"http://localhost/intro\",\"emailMessage\":\"Mem Ber\"}}",
 			Server.BodyOf("POST api/sendEmail/invite"));
 	}
 

@@ -28,6 +28,14 @@ public class StartTests : ClientTest
 	}
 
 	[Fact]
+	public void Init_sends_a_trial_without_init_info_to_the_questionnaire()
+	{
+		UserState.Init(new UserStateInitModel { isAnonymousTrialUser = true });
+
+		Assert.Equal("/questionnaire", UserState.defaultRoute);
+	}
+
+	[Fact]
 	public void Start_redirects_to_the_default_route()
 	{
 		UserState.Init(new UserStateInitModel());

@@ -245,7 +245,7 @@ namespace RealStrengths.Client.Pages.Account
 
         private string GetSignInUrl(string email, string baseUri, string trialUserGuid, bool paramHasRealStrengths)
         {
-            string loginUri = $"{AppState.JalbetiaAuthUri}/login?email={email}&returnUrl={baseUri}";
+            string loginUri = $"{AppState.JalbetiaAuthUri}/login?email={Uri.EscapeDataString(email)}&returnUrl={baseUri}";
 
             // Existing RealStrengths users return to "existing-account" with no GUID. Everyone
             // else returns to "existing-account/{trialUserGuid}". NavigationManager.BaseUri always
@@ -285,8 +285,8 @@ namespace RealStrengths.Client.Pages.Account
 
             try
             {
-                // If the response is null or the call throws, IsMember and IsRealStrengthsUser
-                // keep their previous values. The exception is only written to the console.
+                // If the response is null, IsMember and IsRealStrengthsUser keep their previous
+                // values. If the call throws, the email counts as a new user's, as a blank one does.
                 var accountVerifyResponse = await AccountService.VerifyAccount(new AccountVerifyRequest { email = FormData.email });
 
                 if (accountVerifyResponse != null)
@@ -299,6 +299,8 @@ namespace RealStrengths.Client.Pages.Account
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                IsMember = false;
+                IsRealStrengthsUser = false;
             }
            
 

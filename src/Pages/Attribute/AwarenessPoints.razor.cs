@@ -23,9 +23,9 @@ namespace RealStrengths.Client.Pages.Attribute
         protected override async Task OnParametersSetAsync()
 		{
 			AttributeData AttrData = await AttributeService.GetAttributeData(AttributeName);
-			// When no data comes back, PageData keeps its previous content, and DataLoaded is
-			// still set.
+			// When no data comes back, PageData is emptied, and DataLoaded is still set.
 			if (AttrData != null) { PageData = AttrData.AwarenessPointsData; }
+			else { PageData = new AwarenessPointsData(); }
 			DataLoaded = true;
 		}
 	}

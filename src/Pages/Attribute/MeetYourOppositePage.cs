@@ -51,6 +51,12 @@ namespace RealStrengths.Client.Pages.Attribute
 				AttributeCategory = attributeData.AttributeCategory;
 				PageData = attributeData.MeetYourOppositeData;
 			}
+			else
+			{
+				AttributeOpposite = null;
+				AttributeCategory = null;
+				PageData = new();
+			}
 			// Set even when no data came back, so the page leaves its waiting state either way.
 			DataLoaded = true;
 		}

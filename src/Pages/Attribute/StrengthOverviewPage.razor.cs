@@ -218,8 +218,13 @@ namespace RealStrengths.Client.Pages.Attribute
             {
                 AttributeCategory = data.AttributeCategory;
                 // Category and page data are taken from the same result. When no data comes back,
-                // both keep their previous values.
+                // both are cleared.
                 PageData = data.StrengthOverviewData;
+            }
+            else
+            {
+                AttributeCategory = null;
+                PageData = new StrengthOverviewData();
             }
 
             DataLoaded = true;

@@ -211,8 +211,13 @@ namespace RealStrengths.Client.Pages.Attribute
             if (data != null)
             {
                 AttributeCategory = data.AttributeCategory;
-                // With no data, the previous page data and category stay in place.
+                // With no data, the page data and category are cleared.
                 PageData = data.TellMeMoreData;
+            }
+            else
+            {
+                AttributeCategory = null;
+                PageData = new TellMeMoreData();
             }
 
             DataLoaded = true;

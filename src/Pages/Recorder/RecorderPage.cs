@@ -427,14 +427,21 @@ namespace RealStrengths.Client.Pages.Recorder
 
 		private async void PostVideoRecordingError(string errorMessage)
 		{
-			var userGuid = await GetUserGuid();
-			var model = new PostVideoRecordingErrorModel()
+			try
 			{
-				userGuid = userGuid,
-				userProfileGuid = UserState.userProfileGuid.Value,
-				errorMessage = errorMessage
-			};
-			await QuestionnaireService.PostVideoRecordingError(model);
+				var userGuid = await GetUserGuid();
+				var model = new PostVideoRecordingErrorModel()
+				{
+					userGuid = userGuid,
+					userProfileGuid = UserState.userProfileGuid.Value,
+					errorMessage = errorMessage
+				};
+				await QuestionnaireService.PostVideoRecordingError(model);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.Message);
+			}
 		}
 
 		/// <summary>
@@ -581,10 +588,11 @@ namespace RealStrengths.Client.Pages.Recorder
 		}
 
 		/// <summary>
-		/// Releases the imported recorder module.
+		/// Releases the .NET reference and the imported recorder module.
 		/// </summary>
 		async ValueTask IAsyncDisposable.DisposeAsync()
 		{
+			Dispose();
 			// Unload my JS modules
 			if (moduleRecorder != null)
 			{

@@ -161,18 +161,18 @@ namespace RealStrengths.Client.Pages.Results
             if (jsResultsModule != null)
             {
                 printFetching = true;
-                // refAssessment is set only once the loaded branch has rendered. Before the first
-                // render it is a default ElementReference.
-                var htmlContent = await jsResultsModule.InvokeAsync<string>("getHTMLForPrint", refAssessment);
-
-                // When the result has no profile guid, the upload is keyed by the current Unix
-                // time in milliseconds, written as a decimal string.
-                var userProfileGuid = assessmentData?.userProfileGuid?.ToString() ?? DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString();
-
                 string? pdfUrl = null;
 
                 try
                 {
+                    // refAssessment is set only once the loaded branch has rendered. Before the first
+                    // render it is a default ElementReference.
+                    var htmlContent = await jsResultsModule.InvokeAsync<string>("getHTMLForPrint", refAssessment);
+
+                    // When the result has no profile guid, the upload is keyed by the current Unix
+                    // time in milliseconds, written as a decimal string.
+                    var userProfileGuid = assessmentData?.userProfileGuid?.ToString() ?? DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString();
+
                     pdfUrl = await ResultsService.UploadPdfToBlobStorage(new UploadPdfToBlobStorageRequest
                     {
                         profileType = ProfileTypeName.Assessment,
@@ -215,9 +215,14 @@ namespace RealStrengths.Client.Pages.Results
 
             if (urlParamId != null)
             {
-                // When the id query value is present, it must be a GUID string; Guid.Parse throws
-                // on anything else.
-                userProfileGuidForResults = Guid.Parse(urlParamId!);
+                // When the id query value is present, it must be a GUID string; anything else shows
+                // the error and loads nothing.
+                if (!Guid.TryParse(urlParamId, out Guid parsedId))
+                {
+                    errorMessageVisible = true;
+                    return;
+                }
+                userProfileGuidForResults = parsedId;
             }
             else
             {
@@ -230,6 +235,7 @@ namespace RealStrengths.Client.Pages.Results
                 {
                     Navigation.NavigateTo(UserState.defaultRoute);
                     await Task.CompletedTask;
+                    return;
                 }
                
             }
@@ -340,10 +346,11 @@ namespace RealStrengths.Client.Pages.Results
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            // Until the data arrives, only the loading spinner is rendered. Sequence numbers are
+            // Until the data arrives, only the loading spinner is rendered; a failed load renders
+            // the page so that its error alert shows. Sequence numbers are
             // fixed literals that the renderer uses to match frames between renders, so new frames
             // need their own increasing numbers rather than computed ones.
-            if (assessmentData == null)
+            if (assessmentData == null && !errorMessageVisible)
             {
                 builder.OpenElement(0, "div");
                 builder.AddAttribute(1, "class", "rs-view rs-results-view");
@@ -798,6 +805,7 @@ namespace RealStrengths.Client.Pages.Results
 
         async ValueTask IAsyncDisposable.DisposeAsync()
         {
+            persistingSubscription.Dispose();
             // The module is disposed only if the import finished.
             if (jsResultsModule is not null)
             {

@@ -607,13 +607,13 @@ namespace RealStrengths.Client.Pages.Results
             if(jsResultsModule != null)
             {
                 printFetching = true;
-                string html = await jsResultsModule.InvokeAsync<string>("getHTMLForPrint", refProfile);
-                // The current Unix time in milliseconds is used as userProfileGuid only when no
-                // profile is loaded.
-                string uId = profileData?.UserProfileGuid.ToString() ?? DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString();
                 string? response = null;
                 try
                 {
+                    string html = await jsResultsModule.InvokeAsync<string>("getHTMLForPrint", refProfile);
+                    // The current Unix time in milliseconds is used as userProfileGuid only when no
+                    // profile is loaded.
+                    string uId = profileData?.UserProfileGuid.ToString() ?? DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString();
                     response = await ResultsService.UploadPdfToBlobStorage(new UploadPdfToBlobStorageRequest
                     {
                         profileType = ProfileTypeName.profile,
@@ -841,6 +841,7 @@ namespace RealStrengths.Client.Pages.Results
         /// </summary>
         async ValueTask IAsyncDisposable.DisposeAsync()
         {
+            persistingSubscription.Dispose();
             if (jsResultsModule is not null)
             {
                 await jsResultsModule.DisposeAsync();

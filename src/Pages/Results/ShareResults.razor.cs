@@ -7,7 +7,7 @@ using RealStrengths.Models.SendEmailModels;
 namespace RealStrengths.Client.Pages.Results
 {
     [Route("/profile-share")]
-    public partial class ShareResults
+    public partial class ShareResults : IAsyncDisposable
     {
         [Inject]
         private UserState UserState { get; set; }
@@ -94,7 +94,7 @@ namespace RealStrengths.Client.Pages.Results
                 {
                     Email = InviteEmailForm.Email,
                     FirstName = InviteEmailForm.FirstName,
-                    Link = GetProfileUrl(),
+                    Link = GetInviteUrl(),
                     EmailMessage = emailMessage
                 });
 
@@ -171,9 +171,8 @@ namespace RealStrengths.Client.Pages.Results
                 if (type == "results")
                 {
                     profileUrl = GetProfileUrl();
-                    // The module is imported on every click, and the field keeps the latest
-                    // reference.
-                    moduleShareResults = await JS.InvokeAsync<IJSObjectReference>("import", "./scripts/share-results.js");
+                    // The module is imported on the first click and kept for later ones.
+                    moduleShareResults ??= await JS.InvokeAsync<IJSObjectReference>("import", "./scripts/share-results.js");
                     // The script reports success as a bool. False shows a failure message, while
                     // exceptions fall to the catch.
                     isSuccessCopyLink = await moduleShareResults.InvokeAsync<bool>("shareResults.copyToClipboard", profileUrl);
@@ -181,7 +180,7 @@ namespace RealStrengths.Client.Pages.Results
                 else
                 {                    
                     inviteUrl = GetInviteUrl();
-                    moduleShareResults = await JS.InvokeAsync<IJSObjectReference>("import", "./scripts/share-results.js");
+                    moduleShareResults ??= await JS.InvokeAsync<IJSObjectReference>("import", "./scripts/share-results.js");
                     isSuccessCopyLink = await moduleShareResults.InvokeAsync<bool>("shareResults.copyToClipboard", inviteUrl);
                 }                
 
@@ -244,6 +243,14 @@ namespace RealStrengths.Client.Pages.Results
             resultsUrlFacebook = GetSocialShareUrl("https://www.facebook.com/sharer.php?u=", "results");
             resultsUrlTwitter = GetSocialShareUrl("https://twitter.com/intent/tweet?text=", "results");
             resultsUrlLinkedIn = GetSocialShareUrl("https://www.linkedin.com/shareArticle?mini=true&url=", "results");
+        }
+
+        async ValueTask IAsyncDisposable.DisposeAsync()
+        {
+            if (moduleShareResults is not null)
+            {
+                await moduleShareResults.DisposeAsync();
+            }
         }
     }
 }
