@@ -346,10 +346,10 @@ namespace RealStrengths.Client.Pages.Results
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            // Until the data arrives, only the loading spinner is rendered; a failed load renders
-            // the page so that its error alert shows. Sequence numbers are
+            // Until the data arrives, only the loading spinner is rendered. Sequence numbers are
             // fixed literals that the renderer uses to match frames between renders, so new frames
-            // need their own increasing numbers rather than computed ones.
+            // need their own increasing numbers rather than computed ones. A failed load renders
+            // the page instead, so that its error alert shows.
             if (assessmentData == null && !errorMessageVisible)
             {
                 builder.OpenElement(0, "div");
