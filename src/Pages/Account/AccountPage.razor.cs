@@ -366,7 +366,7 @@ namespace RealStrengths.Client.Pages.Account
             {
                 // This also covers a missing or malformed trial GUID cookie, because Guid.Parse
                 // throws.
-                await Message.Error("Oops! Something went wrong. Please try again or call 1-800-555-0100 x1 for help.",5);
+                await Message.Error(Constants.ErrorMessage,5);
             }
             finally
             {
@@ -410,7 +410,7 @@ namespace RealStrengths.Client.Pages.Account
             }
             catch (Exception)
             {
-                await Message.Error("Oops! Something went wrong. Please try again or call 1-800-555-0100 x1 for help.",5);
+                await Message.Error(Constants.ErrorMessage,5);
             }
         }
     }

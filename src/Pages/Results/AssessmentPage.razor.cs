@@ -398,7 +398,7 @@ namespace RealStrengths.Client.Pages.Results
                 builder.AddAttribute(21, "Class", "mb-5");
                 builder.AddAttribute(22, "ChildContent", new RenderFragment(content =>
                 {
-                    content.AddContent(23, "Oops! Something went wrong. Please try again or call 1-800-555-0100 x1 for help.");
+                    content.AddContent(23, Constants.ErrorMessage);
                 }));
                 builder.CloseComponent();
             }

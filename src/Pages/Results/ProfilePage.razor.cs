@@ -82,7 +82,7 @@ namespace RealStrengths.Client.Pages.Results
                 builder.AddAttribute(4, "Class", "mb-5");
                 builder.AddAttribute(5, "ChildContent", (RenderFragment)(content =>
                 {
-                    content.AddContent(6, "Oops! Something went wrong. Please try again or call 1-800-555-0100 x1 for help.");
+                    content.AddContent(6, Constants.ErrorMessage);
                 }));
                 builder.CloseComponent();
                 builder.CloseElement();
