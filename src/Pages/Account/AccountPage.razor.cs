@@ -16,7 +16,7 @@ using Jalbetia.UI.Shared;
 namespace RealStrengths.Client.Pages.Account
 {
     [Layout(typeof(MainLayout))]
-    [Route($"/account")]
+    [Route("/account")]
     public class AccountPage : ComponentBase
     {
         [Inject]
@@ -51,7 +51,7 @@ namespace RealStrengths.Client.Pages.Account
             if (FetchingUserInfo)
             {
                 builder.OpenComponent<Loading>(4);
-                builder.AddAttribute(5, "Center", (bool?)true);
+                builder.AddAttribute(5, "Center", true);
                 builder.CloseComponent();
             }
             else
@@ -105,7 +105,7 @@ namespace RealStrengths.Client.Pages.Account
                 {
                     group.OpenComponent<FormInput>(7);
                     group.AddAttribute(8, "Label", "Email");
-                    group.AddAttribute(9, "ReadOnly", (bool?)EmailFieldReadOnly);
+                    group.AddAttribute(9, "ReadOnly", EmailFieldReadOnly);
                     group.AddAttribute(10, "OnBlur", EventCallback.Factory.Create<FocusEventArgs>(this, HandleEmailChange));
                     group.AddAttribute(11, "Value", FormData.email);
                     group.AddAttribute(12, "ValueChanged", EventCallback.Factory.Create<string>(this, value => FormData.email = value));
@@ -184,17 +184,17 @@ namespace RealStrengths.Client.Pages.Account
             {
                 builder.OpenComponent<Button>(1);
                 builder.AddAttribute(2, "Type", "submit");
-                builder.AddAttribute(3, "Variant", (Variants?)Variants.Primary);
-                builder.AddAttribute(4, "Size", (Sizes?)Sizes.Large);
+                builder.AddAttribute(3, "Variant", Variants.Primary);
+                builder.AddAttribute(4, "Size", Sizes.Large);
                 builder.AddAttribute(5, "Class", "ml-auto");
-                builder.AddAttribute(6, "Round", (bool?)true);
+                builder.AddAttribute(6, "Round", true);
                 builder.AddAttribute(7, "ChildContent", (RenderFragment)(content =>
                 {
                     // The early return keeps the Submit text out while the request is pending.
                     if (CreateAccountRequestPending)
                     {
                         content.OpenComponent<Loading>(8);
-                        content.AddAttribute(9, "Size", (Sizes?)Sizes.Small);
+                        content.AddAttribute(9, "Size", Sizes.Small);
                         content.CloseComponent();
                         return;
                     }
@@ -208,10 +208,10 @@ namespace RealStrengths.Client.Pages.Account
             {
                 builder.OpenComponent<Button>(11);
                 builder.AddAttribute(12, "OnClick", EventCallback.Factory.Create(this, HandleLoginClick));
-                builder.AddAttribute(13, "Variant", (Variants?)Variants.Primary);
-                builder.AddAttribute(14, "Size", (Sizes?)Sizes.Large);
+                builder.AddAttribute(13, "Variant", Variants.Primary);
+                builder.AddAttribute(14, "Size", Sizes.Large);
                 builder.AddAttribute(15, "Class", "ml-auto");
-                builder.AddAttribute(16, "Round", (bool?)true);
+                builder.AddAttribute(16, "Round", true);
                 builder.AddAttribute(17, "ChildContent", (RenderFragment)(content => content.AddContent(18, "Login")));
                 builder.CloseComponent();
             }

@@ -111,7 +111,7 @@ namespace RealStrengths.Client.Pages.Attribute
                     }
                     section.OpenComponent<AttrCheckList>(32);
                     section.AddAttribute(33, "Attribute", AttributeName);
-                    section.AddAttribute(34, "MultiColumn", (bool?)false);
+                    section.AddAttribute(34, "MultiColumn", false);
                     section.AddAttribute(35, "ChildContent", (RenderFragment)(list =>
                     {
                         // Each function becomes one check-list item. An empty list leaves the

@@ -110,7 +110,7 @@ namespace RealStrengths.Client.Pages.Attribute
 
                     section.OpenComponent<AttrCheckList>(34);
                     section.AddAttribute(35, "Attribute", AttributeName);
-                    section.AddAttribute(36, "MultiColumn", (bool?)false);
+                    section.AddAttribute(36, "MultiColumn", false);
                     section.AddAttribute(37, "ChildContent", (RenderFragment)(list =>
                     {
                         list.OpenComponent<AttrCheckListItem>(38);

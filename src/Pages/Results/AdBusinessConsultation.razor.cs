@@ -30,8 +30,8 @@ public class AdBusinessConsultation : ComponentBase
 		builder.AddAttribute(4, "class", "rs-results-ad-container");
 		builder.AddMarkupContent(5, "<h3 class=\"rs-results-ad-message\">Master your strengths with a business&nbsp;coach</h3>\r\n\t\t");
 		builder.OpenComponent<Button>(6);
-		builder.AddAttribute(7, "Round", (bool?)true);
-		builder.AddAttribute(8, "Variant", (Variants?)Variants.Primary);
+		builder.AddAttribute(7, "Round", true);
+		builder.AddAttribute(8, "Variant", Variants.Primary);
 		// The fragment's builder has its own sequence space, so 10 does not continue the outer
 		// count.
 		builder.AddAttribute(9, "ChildContent", (RenderFragment)(content => content.AddContent(10, "Free Consultation")));

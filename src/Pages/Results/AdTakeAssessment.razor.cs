@@ -29,8 +29,8 @@ public class AdTakeAssessment : ComponentBase
 		builder.AddAttribute(3, "class", "rs-results-ad-container");
 		builder.AddMarkupContent(4, "<h3 class=\"rs-results-ad-message\">Find out your REALStrengths today!</h3>\r\n\t\t");
 		builder.OpenComponent<Button>(5);
-		builder.AddAttribute(6, "Round", (bool?)true);
-		builder.AddAttribute(7, "Variant", (Variants?)Variants.Primary);
+		builder.AddAttribute(6, "Round", true);
+		builder.AddAttribute(7, "Variant", Variants.Primary);
 		builder.AddAttribute(8, "ChildContent", (RenderFragment)(content => content.AddContent(9, "Take free assessment")));
 		builder.CloseComponent();
 		builder.CloseElement();
