@@ -18,8 +18,7 @@ public class QuestionnaireService
 	/// </summary>
 	public async Task<GetScenariosResponseModel?> GetQuestionnaireData(string userProfileGuid)
 	{
-		var response = await Http.GetFromJsonAsync<GetScenariosResponseModel>($"api/questionnaire/scenarios/{userProfileGuid}");
-		return response;
+		return await Http.GetFromJsonAsync<GetScenariosResponseModel>($"api/questionnaire/scenarios/{userProfileGuid}");
 	}
 
 	/// <summary>

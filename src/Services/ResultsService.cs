@@ -48,9 +48,7 @@ public class ResultsService
 	{
 		var response = await Http.PostAsJsonAsync("api/user/dismissUserMessage", userMessage);
 		// The body is read without a status check. A JSON null body yields null.
-		var responseString = await response.Content.ReadFromJsonAsync<UserMessageModel>();
-
-		return responseString;
+		return await response.Content.ReadFromJsonAsync<UserMessageModel>();
 	}
 }
 

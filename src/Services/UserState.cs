@@ -100,7 +100,6 @@ public class UserState
 
 				hasStartedQuestionnaire = initArgs.userInitInfo.hasStartedQuestionnaire;
 				hasCompletedQuestionnaire = initArgs.userInitInfo.hasCompletedQuestionnaire;
-				userProfileGuid = initArgs.userInitInfo.userProfileGuid;
 				isTrialUser = initArgs.userInitInfo.isTrialUser;
 
 				userMessageList = initArgs.userInitInfo.userMessages;

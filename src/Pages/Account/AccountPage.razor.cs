@@ -259,10 +259,7 @@ namespace RealStrengths.Client.Pages.Account
                 loginUri += "existing-account/" + trialUserGuid;
             }
 
-
-            var fullUri = $"{loginUri}";
-
-            return fullUri;
+            return loginUri;
         }
 
         private async Task HandleLoginClick()

@@ -97,9 +97,7 @@ namespace RealStrengths.Client.Pages.Questionnaire
 		/// </summary>
 		private bool nextDisabled(ScenarioModel currentScenario) 
 		{
-			var hasAnswers = noAnswers(currentScenario);
-
-			if(hasAnswers)
+			if(noAnswers(currentScenario))
 				return true;
 
 			return false;
@@ -120,8 +118,6 @@ namespace RealStrengths.Client.Pages.Questionnaire
 			await Task.Delay(100);
 
 			await refSubmitButton.FocusAsync();
-
-			await Task.CompletedTask;
 		}
 
 		private async Task handleNextClick(List<ScenarioModel> paramScenarios, ScenarioModel paramCurrentScenario)

@@ -301,7 +301,7 @@ namespace RealStrengths.Client.Pages.Recorder
 		{
 			if (UserState?.user?.UserGuid is Guid userGuid)
 			{
-				return UserState.user.UserGuid;
+				return userGuid;
 			}
 			else
 			{
@@ -325,8 +325,6 @@ namespace RealStrengths.Client.Pages.Recorder
 				await CookieService.ClearTrialGuids();
 				Navigation.NavigateTo("/results/assessment?showIntroVideo=1");
 			}
-
-			await Task.CompletedTask;
 		}
 
 		/// <summary>
@@ -350,8 +348,6 @@ namespace RealStrengths.Client.Pages.Recorder
 				Console.WriteLine(ex.Message);
 				await Message.Error("Oops! Something went wrong. Please try again or call 1-800-555-0199 x1 for help.", 3);
 			}
-
-			await Task.CompletedTask;
 		}
 
 		string RecorderContainerClassNames()
@@ -510,7 +506,6 @@ namespace RealStrengths.Client.Pages.Recorder
 		{
 			submitting = false;
 			await HandleProceedToNextStep();
-			await Task.CompletedTask;
 		}
 
 		[JSInvokable]
@@ -518,7 +513,6 @@ namespace RealStrengths.Client.Pages.Recorder
 		{
 			PostVideoRecordingError(errorMessage);
 			await HandleProceedToNextStep();
-			await Task.CompletedTask;
 		}
 
 		/// <summary>
@@ -545,9 +539,7 @@ namespace RealStrengths.Client.Pages.Recorder
 				{
 					/* Create a reference to this component so it can be used in JS */
 					refDotNet = DotNetObjectReference.Create(this);
-					var module = await JS.InvokeAsync<IJSObjectReference>("import", "./scripts/recorder.js");
-
-					moduleRecorder = module;
+					moduleRecorder = await JS.InvokeAsync<IJSObjectReference>("import", "./scripts/recorder.js");
 
 					/* Add 3rd party JS dependencies */
 					await moduleRecorder.InvokeVoidAsync("recorder.loadScript", "./scripts/vendor/record-rtc.js");

@@ -234,7 +234,6 @@ namespace RealStrengths.Client.Pages.Results
                 } else
                 {
                     Navigation.NavigateTo(UserState.defaultRoute);
-                    await Task.CompletedTask;
                     return;
                 }
                
@@ -312,8 +311,6 @@ namespace RealStrengths.Client.Pages.Results
             {
                 errorMessageVisible = true;
             }
-
-            await Task.CompletedTask;
         }
 
         private void HandleShowIntroVideoIfUrlParamExists()
