@@ -244,13 +244,13 @@ namespace RealStrengths.Client.Pages.Results
                 // If an earlier prerender persisted the data under the same key, it is taken from
                 // there and the service is not called again. TryTakeFromJson removes the entry, so
                 // only the first initialization reuses it.
-                if (!PersistentState.TryTakeFromJson<AssessmentViewModel?>(persistentStateKey, out AssessmentViewModel? token))
+                if (!PersistentState.TryTakeFromJson<AssessmentViewModel?>(persistentStateKey, out AssessmentViewModel? persistedData))
                 {
                     response = await ResultsService.GetAssessmentResults(userProfileGuidForResults);
                 }
                 else
                 {
-                    response = token;
+                    response = persistedData;
                 }
             }
             catch (Exception e)

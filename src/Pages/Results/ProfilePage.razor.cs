@@ -38,7 +38,7 @@ namespace RealStrengths.Client.Pages.Results
         [SupplyParameterFromQuery(Name = "id")] [Parameter] public string? urlParamId { get; set; }
 
         /// <summary>
-        /// The same key is used for writing in PersistAssessmentData and reading in
+        /// The same key is used for writing in PersistProfileData and reading in
         /// HandleFetchDataAndSetState.
         /// </summary>
         private string persistentStateKey = "profileData";
@@ -613,11 +613,11 @@ namespace RealStrengths.Client.Pages.Results
                     string html = await jsResultsModule.InvokeAsync<string>("getHTMLForPrint", refProfile);
                     // The current Unix time in milliseconds is used as userProfileGuid only when no
                     // profile is loaded.
-                    string uId = profileData?.UserProfileGuid.ToString() ?? DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString();
+                    string userProfileGuid = profileData?.UserProfileGuid.ToString() ?? DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString();
                     response = await ResultsService.UploadPdfToBlobStorage(new UploadPdfToBlobStorageRequest
                     {
                         profileType = ProfileTypeName.profile,
-                        userProfileGuid = uId,
+                        userProfileGuid = userProfileGuid,
                         html = html
                     });
                     // A null result leaves the PDF modal closed without raising the error alert.
@@ -704,7 +704,7 @@ namespace RealStrengths.Client.Pages.Results
         /// <summary>
         /// Called when component state is persisted. It writes nothing while no profile is loaded.
         /// </summary>
-        private Task PersistAssessmentData()
+        private Task PersistProfileData()
         {
             if (profileData != null)
             {
@@ -715,10 +715,10 @@ namespace RealStrengths.Client.Pages.Results
 
         private async Task HandleFetchDataAndSetState(string id)
         {
-            // This registers PersistAssessmentData so the loaded profile is written under
+            // This registers PersistProfileData so the loaded profile is written under
             // persistentStateKey when state is persisted. Registration happens on every call, even
             // when id is null.
-            persistingSubscription = PersistentState.RegisterOnPersisting(PersistAssessmentData);
+            persistingSubscription = PersistentState.RegisterOnPersisting(PersistProfileData);
             ProfileViewModel? response = null;
             // A null id skips loading, but the membership check below still runs.
             if (id != null)

@@ -214,8 +214,8 @@ namespace RealStrengths.Client.Pages.Results
                     // LinkedIn gets the link inside its own url query parameter, so the "=" of
                     // "?id=" is escaped to keep the id from being split off. For example,
                     // ".../share?id=abc" becomes ".../share?id%3Dabc". Only "=" is escaped.
-                    string profileUrlWithColonReplaced = profileUrl.Replace("=", "%3D");
-                    string linkedInProfileUrl = Navigation.ToAbsoluteUri(profileUrlWithColonReplaced).ToString();
+                    string profileUrlWithEqualsEscaped = profileUrl.Replace("=", "%3D");
+                    string linkedInProfileUrl = Navigation.ToAbsoluteUri(profileUrlWithEqualsEscaped).ToString();
                     return socialBaseUrl + linkedInProfileUrl;
                 }
                 absoluteUrl = Navigation.ToAbsoluteUri(profileUrl).ToString();
